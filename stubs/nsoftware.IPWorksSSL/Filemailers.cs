@@ -7,6 +7,7 @@ using System.Security.Cryptography.X509Certificates;
 using MailKit.Net.Smtp;
 using MailKit.Security;
 using MimeKit;
+using MimeKit.Utils;
 
 namespace nsoftware.IPWorksSSL
 {
@@ -96,8 +97,9 @@ namespace nsoftware.IPWorksSSL
 
             BodyBuilder body = new BodyBuilder();
             body.TextBody = MessageText;
+            // Each attachment carries a Content-ID, which some receivers need to list the parts.
             foreach (String file in _attachments)
-                body.Attachments.Add(file);
+                body.Attachments.Add(file).ContentId = MimeUtils.GenerateMessageId();
             message.Body = body.ToMessageBody();
 
             _client.Send(message);
