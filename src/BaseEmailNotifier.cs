@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using nsoftware.IPWorksSSL;
 
@@ -85,7 +86,7 @@ namespace SelveLix.Common
             mailer.MessageText = message;
             // Date header in UTC with day name, day, month name, year and 24-hour time, so the
             // fixed +0000 offset matches the time shown.
-            mailer.MessageDate = DateTime.Now.ToUniversalTime().ToString("ddd, d MMM yyyy HH:mm:ss +0000");
+            mailer.MessageDate = DateTime.Now.ToUniversalTime().ToString("ddd, d MMM yyyy HH:mm:ss +0000", CultureInfo.InvariantCulture);
 
             if (IsSecure)
             {

@@ -24,7 +24,7 @@ namespace SelveLix.Common
                 {
                     isInstalled = true;
                 }
-                
+                powerShellKey.Close();
             }
 
             return isInstalled;
