@@ -86,12 +86,12 @@ namespace SelveLix.Common
             if (fi.Exists)
             {
                 FileStream fsold = new FileStream(errorfile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                if (fi.Length >= 32000000)
+                if (fi.Length >= MAX_BYTES)
                 {
                     // Skips the oldest part so that MAX_BYTES remain. For example, a
                     // 32,000,500-byte file is read from offset 500. A length beyond Int32 range
                     // throws here, and the caller sends that to the event log.
-                    int position = System.Convert.ToInt32(fi.Length - 32000000);
+                    int position = System.Convert.ToInt32(fi.Length - MAX_BYTES);
                     fsold.Position = position;
                     byte[] buffer = new byte[MAX_BYTES];
                     fsold.Read(buffer, 0, MAX_BYTES);
@@ -102,7 +102,7 @@ namespace SelveLix.Common
 
                     // reading from middle of file probably messed up above, so lets make sure we start from an error...
                     Boolean reachedstart = true;
-                    Boolean reading = true; ;
+                    Boolean reading = true;
                     string line;
                     // Drops lines up to the first separator after the first line, so the kept text
                     // starts just past an entry boundary. If no such separator is found, none of
