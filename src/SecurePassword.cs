@@ -25,8 +25,8 @@ namespace SelveLix.Common
         public static string EncryptString(string input)
         {
             SecureString secString = ToSecureString(input);
-            byte[] encrypedData = ProtectedData.Protect(ASCIIEncoding.Unicode.GetBytes(ToInsecureString(secString)), _entropy, DataProtectionScope.LocalMachine);
-            return System.Convert.ToBase64String(encrypedData);
+            byte[] encryptedData = ProtectedData.Protect(ASCIIEncoding.Unicode.GetBytes(ToInsecureString(secString)), _entropy, DataProtectionScope.LocalMachine);
+            return System.Convert.ToBase64String(encryptedData);
         }
 
         /// <summary>
