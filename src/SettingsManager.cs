@@ -87,8 +87,7 @@ namespace SelveLix.Common
             // The file name is fixed rather than taken from the running executable, so every
             // process loading this assembly from the same folder uses this one file.
             map.ExeConfigFilename = Path.Combine(dirpath, "selvelix.exe.config");
-            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
-            return config;
+            return ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
         }
 
         #region Configuration Objects
